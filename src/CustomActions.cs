@@ -40,14 +40,12 @@ namespace SyveTec
                 // Check shortcut file exist or not.
                 if (File.Exists(Path.Combine(commonPublicFolderPath, jsonFileName)))
                 {
-                    List<JsonFileData> jsonFileDataList = new List<JsonFileData>();
-
                     using (StreamReader streamReader = new StreamReader(Path.Combine(commonPublicFolderPath, jsonFileName)))
                     {
                         // The file holds comma-separated objects with no enclosing brackets, so
                         // wrapping it in "[" and "]" makes it parse as one list.
-                        List<JsonFileData> jsonFileDataUpdate = JsonConvert.DeserializeObject<List<JsonFileData>>("[" + streamReader.ReadToEnd() + "]");
-                        foreach (var jsonFileDataElement in jsonFileDataUpdate)
+                        List<JsonFileData> jsonFileDataList = JsonConvert.DeserializeObject<List<JsonFileData>>("[" + streamReader.ReadToEnd() + "]");
+                        foreach (var jsonFileDataElement in jsonFileDataList)
                         {
                             // Delete shortcut.
                             if (IsInPublicDesktopFolder(jsonFileDataElement.ShortcutLocation) && File.Exists(jsonFileDataElement.ShortcutLocation))
